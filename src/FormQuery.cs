@@ -410,6 +410,7 @@ namespace SyreZo
             {
 			    string ip   = "63.146.124.59";
 			    string port = "20510";
+			    SetMasterFromSettings(ref ip, ref port);
 
                 // create the master connection
 			    mListnerMaster.Create(ref ip, ref port);
@@ -422,6 +423,7 @@ namespace SyreZo
             {
                 string ip   = "63.146.124.40";
                 string port = "20710";
+                SetMasterFromSettings(ref ip, ref port);
 
                 // create the master connection
                 mListnerMaster.Create(ref ip, ref port);
@@ -434,6 +436,19 @@ namespace SyreZo
 
 			btnQuery.Text = "Stop";
 			
+		}
+
+		// the master server saved in Settings ("host:port"), when one is set
+		private void SetMasterFromSettings(ref string ip, ref string port)
+		{
+			string codPath = "", name = "", password = "", codmaster = "";
+			mParent.LoadSettings(mGame, ref codPath, ref name, ref password, ref codmaster);
+			int split = codmaster.LastIndexOf(':');
+			if (split > 0)
+			{
+				ip = codmaster.Substring(0, split);
+				port = codmaster.Substring(split + 1);
+			}
 		}
 
 		private void lstQueried_SelectedIndexChanged(object sender, System.EventArgs e)
