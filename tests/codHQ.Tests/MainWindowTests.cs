@@ -142,10 +142,7 @@ namespace SyreZo.Tests
 		[Fact]
 		public void PlayOnServerStartsTheGameWithThePlayersSettings()
 		{
-			string game = Path.Combine(Path.GetTempPath(), "codHQ-game-" + Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(game);
-			File.WriteAllText(Path.Combine(game, "CoDMP"), "#!/bin/sh\npwd > started.txt\necho \"$@\" >> started.txt\n");
-			System.Diagnostics.Process.Start("chmod", "+x " + Path.Combine(game, "CoDMP")).WaitForExit();
+			string game = Ui.GameFolder();
 
 			using (StandIn server = new StandIn("cod1-sd.json"))
 			{
@@ -164,11 +161,10 @@ namespace SyreZo.Tests
 					Ui.Click(main, "menuItemPlay");
 					Ui.WaitFor(() => File.Exists(Path.Combine(game, "started.txt")), "the game");
 				});
+				string[] started = File.ReadAllLines(Path.Combine(game, "started.txt"));
+				Assert.Equal(game, started[0]);
+				Assert.Equal("+name Tester +password pw +connect " + server.Address, started[1]);
 			}
-			Ui.WaitFor(() => File.ReadAllLines(Path.Combine(game, "started.txt")).Length == 2, "its arguments");
-			string[] started = File.ReadAllLines(Path.Combine(game, "started.txt"));
-			Assert.Equal(game, started[0]);
-			Assert.Matches("^\\+name Tester \\+password pw \\+connect 127\\.0\\.0\\.1:[0-9]+$", started[1]);
 		}
 
 		[Fact]

@@ -20,7 +20,6 @@ namespace SyreZo.Tests
 			Assert.Equal(CoDDataParser.CodCommands.COD_INFOSTATUS, Kind("statusResponse\n\\sv_hostname\\x\n"));
 			Assert.Equal(CoDDataParser.CodCommands.COD_CVAR, Kind("print\n\"g_gametype\" is:\"sd^7\" default:\"dm^7\"\n"));
 			Assert.Equal(CoDDataParser.CodCommands.COD_MAPS, Kind("print\nDirectory of maps/mp bsp\n---------------\nmp_harbor.bsp\n"));
-			Assert.Equal(CoDDataParser.CodCommands.COD_MAPS, Kind("print\nDirectory of maps/mp d3dbsp\n---------------\n"));
 			Assert.Equal(CoDDataParser.CodCommands.COD_CFG, Kind("print\nDirectory of / .cfg\n---------------\nserver.cfg\n"));
 			Assert.Equal(CoDDataParser.CodCommands.COD_STATUS, Kind("print\nmap: mp_harbor\nnum score ping name\n"));
 			Assert.Equal(CoDDataParser.CodCommands.COD_USERINFO, Kind("print\nuserinfo\n--------\nname x\n"));

@@ -107,10 +107,7 @@ namespace SyreZo.Tests
 		[Fact]
 		public void ContextMenuAddsToFavoritesShowsStatusAndPlays()
 		{
-			string game = Path.Combine(Path.GetTempPath(), "codHQ-game-" + Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(game);
-			File.WriteAllText(Path.Combine(game, "CoDMP"), "#!/bin/sh\necho \"$@\" > started.txt\n");
-			System.Diagnostics.Process.Start("chmod", "+x " + Path.Combine(game, "CoDMP")).WaitForExit();
+			string game = Ui.GameFolder();
 
 			using (StandIn sd = new StandIn("cod1-sd.json"))
 			using (StandIn master = new StandIn(sd))
@@ -135,9 +132,8 @@ namespace SyreZo.Tests
 					Ui.Click(browser, "mnPlay");
 					Ui.WaitFor(() => File.Exists(Path.Combine(game, "started.txt")), "the game");
 				}, Settings(master, "COD", game + "\\CoDMP"));
+				Assert.Equal("+name Tester +password pw +connect " + sd.Address, File.ReadAllLines(Path.Combine(game, "started.txt"))[1]);
 			}
-			Ui.WaitFor(() => File.ReadAllText(Path.Combine(game, "started.txt")).Contains("+connect"), "its arguments");
-			Assert.StartsWith("+name Tester +password pw +connect 127.0.0.1:", File.ReadAllText(Path.Combine(game, "started.txt")));
 		}
 	
 		[Fact]

@@ -159,6 +159,16 @@ namespace SyreZo.Tests
 			return texts;
 		}
 
+		// a game folder whose CoDMP writes its working folder and arguments to started.txt
+		public static string GameFolder()
+		{
+			string game = Path.Combine(Path.GetTempPath(), "codHQ-game-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(game);
+			File.WriteAllText(Path.Combine(game, "CoDMP"), "#!/bin/sh\necho \"$(pwd)\n$*\" > started.tmp\nmv started.tmp started.txt\n");
+			Process.Start("chmod", "+x " + Path.Combine(game, "CoDMP")).WaitForExit();
+			return game;
+		}
+
 		public static int FreePort()
 		{
 			UdpClient probe = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
