@@ -1556,6 +1556,7 @@ namespace SyreZo
 				String srvIP = frm.txtIP.Text.ToString();
 				String srvPort = frm.txtPort.Text.ToString();
 
+                mListner.Create(ref srvIP, ref srvPort);
 				AppendFavorite(ref srvIP, ref srvPort);
 			}
 

@@ -121,7 +121,9 @@ namespace SyreZo.Tests
 					Ui.Answer<AddFavorite>(dialog => { offered = dialog.txtIP.Text + ":" + dialog.txtPort.Text; dialog.DialogResult = DialogResult.OK; });
 					Ui.Click(browser, "mnAddToList");
 					Assert.Equal(sd.Address, offered);
-					Assert.Contains(sd.Address, Ui.Texts(Ui.Get<TreeView>(main, "treeView1").Nodes));
+					TreeView tree = Ui.Get<TreeView>(main, "treeView1");
+					Ui.WaitFor(() => Ui.Texts(tree.Nodes).Contains("Red Barracks SD"), "the added server by its name");
+					Assert.Null(tree.SelectedNode);
 
 					Ui.Click(browser, "mnGetStatus");
 					Ui.WaitFor(() => Directory.GetFiles("logs", "srv*.txt").Length == 1, "the status in WordPad");
