@@ -313,12 +313,21 @@ namespace SyreZo
 
 				while (blnThreadStop == false)
 				{
-					Application.DoEvents();
-					dataReceived = udpClient.Receive(ref ep);
+					// no Application.DoEvents() here: the forms' messages are for the forms' thread
+					try
+					{
+						dataReceived = udpClient.Receive(ref ep);
+					}
+					catch (SocketException)
+					{
+						// the server is unreachable for now: keep listening until the form closes
+						continue;
+					}
 					if(dataReceived.Length > 0)
 					{
 						dataString = System.Text.Encoding.ASCII.GetString(dataReceived);
-						ParseIncomingData(ref dataString);
+						// the lists and the players belong to the form's thread
+						this.BeginInvoke(new ParseDelegate(ParseIncomingData), new object[]{dataString});
 					}
 				}
 			}
@@ -327,6 +336,8 @@ namespace SyreZo
 			}
 
 		}
+
+		private delegate void ParseDelegate(ref string dataReceived);
 
 		private void ParseIncomingData(ref string dataReceived)
 		{
@@ -589,7 +600,7 @@ namespace SyreZo
 		{
 			System.Windows.Forms.ListViewItem item = new System.Windows.Forms.ListViewItem();
 
-			item.SubItems.Add(mServerData.mVariables["mapname"].ToString() + "");
+			item.SubItems.Add(Convert.ToString(mServerData.mVariables["mapname"]) + "");
 			item.SubItems.Add("...........");
 			item.SubItems.Add("...........");
 			lstLive.Items.Add(item);

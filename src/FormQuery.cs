@@ -27,7 +27,7 @@ namespace SyreZo
 			public int Compare(object x, object y) 
 			{
 				if(((ListViewItem)y).SubItems[col].Text.Length == 0)
-					return -1;
+					return ((ListViewItem)x).SubItems[col].Text.Length == 0 ? 0 : -1;
 
 			
 				if(((ListViewItem)x).SubItems[col].Text.Length == 0)
@@ -511,7 +511,9 @@ namespace SyreZo
 
 			catch(XmlException ex)
 			{
-				ex.ToString();
+				MessageBox.Show(fileName + ": " + ex.Message, "Error Occured", MessageBoxButtons.OK, MessageBoxIcon.Information);
+				mQueryServersDoc.LoadXml("<root/>");
+				this.Cursor = Cursors.Default;
 			}
 			
 			
@@ -552,7 +554,7 @@ namespace SyreZo
 
 			XmlNode childNode = node.Attributes.GetNamedItem("sv_hostname");
 			if(childNode == null)
-				item.SubItems.Add(" ");
+				item.SubItems[1].Text = " ";
 			else
 			{
 				item.SubItems[1].Text = CoDDataParser.RemoveColors(childNode.Value);
@@ -561,7 +563,7 @@ namespace SyreZo
 
 			childNode = node.Attributes.GetNamedItem("mapname");
 			if(childNode == null)
-				item.SubItems.Add(" ");
+				item.SubItems[2].Text = " ";
 			else
 			{
 				item.SubItems[2].Text = CoDDataParser.RemoveColors(childNode.Value);
@@ -640,7 +642,7 @@ namespace SyreZo
 				{}
 			}
 
-			FileStream file = File.Open(fileName, FileMode.CreateNew, FileAccess.Write, FileShare.None) ;
+			FileStream file = File.Open(fileName, FileMode.Create, FileAccess.Write, FileShare.None) ;
 			byte[] bytes = System.Text.Encoding.ASCII.GetBytes((mQueryServersDoc.InnerXml.ToString()));
 			file.Write(bytes,0,mQueryServersDoc.OuterXml.Length);
 			
@@ -659,7 +661,7 @@ namespace SyreZo
 				clients = "0";
 			else
 				clients = serverData.mVariables["clients"].ToString();
-			string maxClients = "0";
+			string maxClients = clients + "/0";
 			if(serverData.mVariables["sv_maxclients"] != null)
 				maxClients = clients + "/" + serverData.mVariables["sv_maxclients"].ToString();			
 			item.SubItems.Add(maxClients);			
@@ -704,8 +706,9 @@ namespace SyreZo
 			{
 				aChar = Convert.ToString(varEnumer.Key).TrimStart(new char[]{'.'});
 				aValue = Convert.ToString(varEnumer.Value).TrimStart(new char[]{'.'});
-				if(!(aChar[0] >= '0' && aChar[0] < 'A'))
-					thisSrv.SetAttribute(aChar, aValue);
+				// the names UpdateItem gives, so that no char DENIES a succesfull SetAttribute
+				if(aChar.Length > 0 && !(aChar[0] >= '0' && aChar[0] < 'A'))
+					thisSrv.SetAttribute(XmlConvert.EncodeLocalName(aChar.Replace(' ', '_').Replace('&', '_').Replace(',', '_').Replace('.', '_')), aValue);
 			}
 
 			item.Tag = thisSrv;
@@ -814,14 +817,14 @@ namespace SyreZo
 				string aChar = Convert.ToString(varEnumer.Key).TrimStart(new char[]{'.'});
 				string aValue = Convert.ToString(varEnumer.Value).TrimStart(new char[]{'.'});
 				
-				if(!(aChar[0] >= '0' && aChar[0] < 'A'))
+				if(aChar.Length > 0 && !(aChar[0] >= '0' && aChar[0] < 'A'))
 				{
 					// remove some chars, that could DENY a succesfull SetAttribute
 					aChar = aChar.Replace(' ', '_');
 					aChar = aChar.Replace('&', '_');
 					aChar = aChar.Replace(',', '_');
 					aChar = aChar.Replace('.', '_');
-					element.SetAttribute(aChar, aValue);
+					element.SetAttribute(XmlConvert.EncodeLocalName(aChar), aValue);
 					if(aChar == "clients")
 						hasClients = true;
 
@@ -956,7 +959,7 @@ namespace SyreZo
 				char[] delimiters = new char[]{'|',':'};
 				string[] addressTokens = address.Split(delimiters);
 				if(addressTokens.Length < 2 || addressTokens[0].Length == 0 || addressTokens[1].Length == 1)
-					return;
+					continue;
 
 				mServerCommands.Enqueue("getInfo");
 				mServerCommandsIPS.Enqueue(addressTokens[0]);
@@ -994,7 +997,6 @@ namespace SyreZo
 
 		private void mnGetStatus_Click(object sender, System.EventArgs e)
 		{
-			mSendToWordPad = true;
 			if(listQueried.SelectedItems.Count == 0)
 				return;
 
@@ -1009,6 +1011,7 @@ namespace SyreZo
 				return;
 
 			this.CancelQueryQue();
+			mSendToWordPad = true;
 
 			mServerCommands.Enqueue("getStatus");
 			mServerCommandsIPS.Enqueue(addressTokens[0]);
@@ -1100,8 +1103,9 @@ namespace SyreZo
 			{
 				System.Diagnostics.Process.Start(exeInfo);
 			}
-			catch
+			catch(Exception ex)
 			{
+				MessageBox.Show(executable + ": " + ex.Message, "Error Occured", MessageBoxButtons.OK, MessageBoxIcon.Information);
 			}
 		}
 

@@ -126,7 +126,16 @@ namespace SyreZo
 			{
 				while (true)
 				{
-					byte[] dataReceived = client.Receive(ref ep);
+					byte[] dataReceived;
+					try
+					{
+						dataReceived = client.Receive(ref ep);
+					}
+					catch (SocketException)
+					{
+						// a reset for a command sent to a closed port: keep listening; a closed socket ends the loop
+						continue;
+					}
 					if (!mActive || dataReceived.Length < 4)
 						continue;
 

@@ -835,9 +835,9 @@ namespace SyreZo
                             String v = Convert.ToString(ide.Value).TrimStart(new char[] { '.' });
 
                             // Add only non TAB generated variables
-                            if (k[0] < '0' || k[0] >= 'A')
+                            if (k.Length > 0 && (k[0] < '0' || k[0] >= 'A'))
                             {
-                                ((XmlElement)node).SetAttribute(k, v);
+                                ((XmlElement)node).SetAttribute(XmlConvert.EncodeLocalName(k), v);
                             }
                         }
 
@@ -974,7 +974,6 @@ namespace SyreZo
 				if( e.Index == tabControl1.SelectedIndex )
 				{   
 					drawFont = new Font(e.Font,FontStyle.Bold);
-					drawFont = new Font(e.Font,FontStyle.Bold);
 					fillBrush	= new SolidBrush(Color.DarkGray);
 					drawBrush	= System.Drawing.Brushes.Cyan;
 				}
@@ -1031,13 +1030,14 @@ namespace SyreZo
 			fs.Read(xmlBytes, 0, (int)fs.Length);
 			fs.Close();
 
-			String xmlString = System.Text.ASCIIEncoding.ASCII.GetString(xmlBytes);
+			String xmlString = System.Text.Encoding.UTF8.GetString(xmlBytes);
 			try
 			{
 				mFavoritesDoc.LoadXml( xmlString );
 			}catch( XmlException ex)
 			{
-				ex.ToString();
+				MessageBox.Show( "cfg/rconCfg.xml: " + ex.Message,"Error Occured",MessageBoxButtons.OK, MessageBoxIcon.Information);
+				mFavoritesDoc.LoadXml( "<root/>" );
 			}
 		}
 
@@ -1052,8 +1052,8 @@ namespace SyreZo
 
             FileStream fs = File.Open("cfg/rconCfg.xml", System.IO.FileMode.CreateNew, FileAccess.Write, FileShare.None);
         
-			Byte[] xmlBytes = System.Text.ASCIIEncoding.ASCII.GetBytes( mFavoritesDoc.InnerXml.ToString() );
-			fs.Write(xmlBytes, 0, mFavoritesDoc.OuterXml.Length );
+			Byte[] xmlBytes = System.Text.Encoding.UTF8.GetBytes( mFavoritesDoc.InnerXml.ToString() );
+			fs.Write(xmlBytes, 0, xmlBytes.Length );
 			fs.Close();
 		}
 
@@ -1198,8 +1198,9 @@ namespace SyreZo
                             {
                                 System.Diagnostics.Process.Start(proInfo);
                             }
-                            catch
+                            catch( Exception ex)
                             {
+                                MessageBox.Show( codPath + ": " + ex.Message,"Error Occured",MessageBoxButtons.OK, MessageBoxIcon.Information);
                             }
 
 							return;
@@ -1307,7 +1308,8 @@ namespace SyreZo
 				return;
 			}
 			XmlElement selXml = (XmlElement) ts.Tag;
-			
+			if ( selXml == null )
+				return;
 			
 			selXml.SetAttribute("favorite", "", "yes");
 
@@ -1329,6 +1331,8 @@ namespace SyreZo
 				return;
 			}
 			XmlNode deletedNode = (XmlNode) ts.Tag;
+			if ( deletedNode == null )
+				return;
 
 			childNode.RemoveChild(deletedNode);
 			RehreshTree();
@@ -1367,7 +1371,8 @@ namespace SyreZo
 				return;
 			}
 			XmlElement selXml = (XmlElement) ts.Tag;
-			
+			if ( selXml == null )
+				return;
 			
 			selXml.SetAttribute("favorite", "", "no");
 

@@ -1076,10 +1076,10 @@ namespace SyreZo
 		{
 			
 			ConnectAndListen();
-			// disable textboxes
-			txtIP.Enabled = false;
-			txtPort.Enabled = false;
-			txtPassword.Enabled = false;
+			// disable textboxes, once connected
+			txtIP.Enabled = btnConnect.Enabled;
+			txtPort.Enabled = btnConnect.Enabled;
+			txtPassword.Enabled = btnConnect.Enabled;
 			
 		}
 		/// <summary>
@@ -1669,7 +1669,7 @@ namespace SyreZo
 				}
 				CoDServerPlayer player = (CoDServerPlayer)mServerData.mPlayers[iSelectedIndex];
 				string strSendToServer;
-				strSendToServer = "tempbanuser" + "\"" + QuotableName(player.mName) + "\"";
+				strSendToServer = "tempbanuser \"" + QuotableName(player.mName) + "\"";
 				SendToServer(strSendToServer);
 			}
 			// we have kicked a player, refresh playerlist

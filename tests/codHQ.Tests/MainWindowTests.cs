@@ -41,6 +41,16 @@ namespace SyreZo.Tests
 				Ui.Click(main, "menuItem3");
 				Assert.Contains("address=\"127.0.0.1:1\"", File.ReadAllText("cfg/rconCfg.xml"));
 			}, "<root><server address=\"127.0.0.1:1\" sv_hostname=\"^1Saved\" /></root>");
+
+			// a truncated file: the error is shown, the window starts empty, and the file is kept as the backup
+			string error = null;
+			Ui.Run(main =>
+			{
+				Assert.Empty(Ui.Get<TreeView>(main, "treeView1").Nodes);
+				Ui.Click(main, "menuItem3");
+				Assert.Equal("<root><server address=\"127.0.0.1:1\"", File.ReadAllText("rconCfg.bak.xml"));
+			}, "<root><server address=\"127.0.0.1:1\"", () => Ui.Answer<Form>(box => { error = box.Text; box.DialogResult = DialogResult.OK; }, "MessageBoxForm"));
+			Assert.Equal("Error Occured", error);
 		}
 
 		[Fact]
@@ -97,6 +107,11 @@ namespace SyreZo.Tests
 					tabs.SelectedIndex = 0;
 					Ui.Click(main, "mnDeleteServer");	// nothing selected: nothing happens
 					Assert.Equal(2, tree.Nodes.Count);
+					tree.SelectedNode = tree.Nodes[0].Nodes[0];	// a variable, not a server: nothing happens
+					Ui.Click(main, "mnAddToFavorite");
+					Ui.Click(main, "mnRemFromFav");
+					Ui.Click(main, "mnDeleteServer");
+					Assert.Equal(2, tree.Nodes.Count);
 					tree.SelectedNode = FindServer(main, "Red Barracks SD");
 					Ui.Click(main, "mnAddToFavorite");
 					tabs.SelectedIndex = 5;
@@ -123,6 +138,7 @@ namespace SyreZo.Tests
 				{
 					dialog.txtCODPath.Text = "C:\\Games\\CoD2MP_s.exe";
 					dialog.txtName.Text = "Tester";
+					dialog.txtPassword.Text = "p\u00e4ss";
 					dialog.txtMaster.Text = "127.0.0.1:20710";
 					dialog.DialogResult = DialogResult.OK;
 				});
@@ -136,6 +152,8 @@ namespace SyreZo.Tests
 
 				Assert.Equal("", cod1Name);
 				Assert.Equal("127.0.0.1:20710", cod2Master);
+				Ui.Click(main, "menuItem3");
+				Assert.Contains("p\u00e4ss", File.ReadAllText("cfg/rconCfg.xml"));
 			});
 		}
 

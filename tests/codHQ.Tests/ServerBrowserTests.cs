@@ -50,6 +50,11 @@ namespace SyreZo.Tests
 					Assert.Contains("Desert HQ|mp_toujane|3/20|hq|0|1|", string.Join("\n", Ui.Texts(Rows(browser).Items)));
 					Assert.Contains("Night Deathmatch|mp_dawnville|0/8|dm|1|1|", string.Join("\n", Ui.Texts(Rows(browser).Items)));
 					Assert.Contains(hq.Address, Ui.Texts(Rows(browser).Items.Cast<ListViewItem>().Select(row => row.SubItems[8].Text)));
+					CODDataEventArgs reply = new CODDataEventArgs();
+					reply.mData = "infoResponse\n\\sv_hostname\\Spaced\\mapname\\mp_x\\Mod Name\\x (1)";
+					reply.mAddress = "127.0.0.1:1";
+					Ui.Raise(browser, "CODDataRecQuery", null, reply);
+					Assert.Contains(Ui.Texts(Rows(browser).Items), row => row.StartsWith("Spaced|mp_x|"));
 
 					Ui.Click(browser, "btnQuery");
 					Assert.Equal("Search", Ui.Get<Button>(browser, "btnQuery").Text);
@@ -66,7 +71,13 @@ namespace SyreZo.Tests
 			{
 				Ui.Run(main =>
 				{
+					// a truncated list: the error is shown, and the window starts empty
+					File.WriteAllText("cfg/rconQueryServers.xml", "<root><server address=\"127.0.0.1:1\"");
+					string error = null;
+					Ui.Answer<Form>(box => { error = box.Text; box.DialogResult = DialogResult.OK; }, "MessageBoxForm");
 					FormQuery browser = Search(main, "mnNewQuery", 2);
+					Assert.Equal("Error Occured", error);
+					Assert.Equal(Cursors.Default, browser.Cursor);
 					ComboBox filter = Ui.Get<ComboBox>(browser, "cmbFilter");
 					filter.SelectedItem = "TDM";
 					Assert.Equal("Blue Harbor TDM", Rows(browser).Items.Cast<ListViewItem>().Single().SubItems[1].Text);
@@ -81,6 +92,13 @@ namespace SyreZo.Tests
 					Assert.Equal(2, Rows(browser).Items.Count);
 					Ui.Click(browser, "btnSrvRefres");
 					Ui.WaitFor(() => Ui.Texts(Rows(browser).Items).Any(row => row.StartsWith("Red Barracks SD|mp_depot|")), "the refreshed map");
+					browser.Close();
+
+					// sorting by a column that many rows leave empty
+					File.WriteAllText("cfg/rconQueryServers.xml", "<root>" + string.Concat(Enumerable.Range(1, 20).Select(n => "<server address=\"127.0.0.1:" + n + "\" />")) + "</root>");
+					browser = Open(main, "mnNewQuery");
+					Ui.Raise(browser, "listQueried_ColumnClick", Rows(browser), new ColumnClickEventArgs(4));
+					Assert.Equal(20, Rows(browser).Items.Count);
 				}, Settings(master, "COD"));
 			}
 		}
@@ -143,6 +161,7 @@ namespace SyreZo.Tests
 		{
 			using (StandIn server = new StandIn("cod1-sd.json"))
 			{
+				Control.CheckForIllegalCrossThreadCalls = true;	// as Windows does
 				Ui.Run(main =>
 				{
 					TreeView tree = Ui.Get<TreeView>(main, "treeView1");
@@ -175,7 +194,18 @@ namespace SyreZo.Tests
 					Assert.Equal("0", Ui.Get<Label>(match, "lblTotalKills2").Text);
 					Ui.Click(match, "btnResetScore");
 					Assert.Empty(live.Items);
+
+					// the server goes down and comes back: the match keeps listening, and one opened meanwhile waits for it
+					server.Dispose();
+					Ui.Click(main, "mnMatchMode");
+					FormMatchMode later = main.MdiChildren.OfType<FormMatchMode>().Last();
+					Ui.Get<Timer>(later, "timer1").Interval = 50;
+					Ui.WaitFor(() => Ui.Get<int>(later, "mMod") > 5, "asking the stopped server");
+					server.Edit("mp_carentan", "mp_depot");
+					server.Restart();
+					Ui.WaitFor(() => new[] { match, later }.All(form => Ui.Texts(Ui.Get<ListView>(form, "lstInfo").Items).Contains("mapname|mp_depot")), "the server back");
 				});
+				Control.CheckForIllegalCrossThreadCalls = false;
 			}
 		}
 	}

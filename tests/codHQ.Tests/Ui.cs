@@ -50,8 +50,9 @@ namespace SyreZo.Tests
 			return work;
 		}
 
-		// runs Form1 as Main does, with Application.Run, and the body inside its message loop; closes it after
-		public static void Run(Action<Form1> body, string config = null)
+		// runs Form1 as Main does, with Application.Run, and the body inside its message loop; closes it after.
+		// starting runs on the forms' thread before Form1 is made
+		public static void Run(Action<Form1> body, string config = null, Action starting = null)
 		{
 			string folder = Path.Combine(Path.GetTempPath(), "codHQ-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(folder);
@@ -69,6 +70,8 @@ namespace SyreZo.Tests
 			{
 				try
 				{
+					if (starting != null)
+						starting();
 					Form1 main = new Form1();
 					SynchronizationContext.Current.Post(state =>
 					{
@@ -118,8 +121,8 @@ namespace SyreZo.Tests
 			owner.GetType().GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(owner, new object[] { sender, e });
 		}
 
-		// answers the next dialog of type T, from inside its modal loop
-		public static void Answer<T>(Action<T> answer) where T : Form
+		// answers the next dialog of type T (and of the class named type, when one is given), from inside its modal loop
+		public static void Answer<T>(Action<T> answer, string type = null) where T : Form
 		{
 			System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
 			timer.Interval = 50;
@@ -127,7 +130,7 @@ namespace SyreZo.Tests
 			{
 				foreach (Form open in Application.OpenForms)
 				{
-					if (open is T && open.Visible)
+					if (open is T && open.Visible && (type == null || open.GetType().Name == type))
 					{
 						timer.Stop();
 						answer((T)open);
@@ -209,6 +212,12 @@ namespace SyreZo.Tests
 			Thread.Sleep(400);
 		}
 
+		// starts the server again on its port, after Dispose stopped it
+		public void Restart()
+		{
+			Start("server " + Port + " " + StateFile);
+		}
+
 		public string State { get { return File.ReadAllText(StateFile); } }
 
 		public void Edit(string from, string to)
@@ -218,7 +227,8 @@ namespace SyreZo.Tests
 
 		public void Dispose()
 		{
-			mProcess.Kill();
+			if (!mProcess.HasExited)
+				mProcess.Kill();
 			mProcess.WaitForExit();
 		}
 	}
