@@ -352,17 +352,17 @@ namespace SyreZo
 					{
 						dataReceived = dataReceived.Substring(12, dataReceived.Length - 12);
 					}
-					int I = 0;
-					CoDDataParser.SkipFeeds(ref dataReceived, ref I);
-					dataReceived = dataReceived.Substring(I, dataReceived.Length - I);
+					int infoOffset = 0;
+					CoDDataParser.SkipFeeds(ref dataReceived, ref infoOffset);
+					dataReceived = dataReceived.Substring(infoOffset, dataReceived.Length - infoOffset);
 					CoDDataParser.ParseInfo(ref dataReceived, ref mServerData);
 					PopulateInfo();
 					PopulatePlayers();
 					break;
 				case CoDDataParser.CodCommands.COD_INFOSTATUS:
-					int J = 0;
-					CoDDataParser.SkipFeeds(ref dataReceived, ref J);
-					dataReceived = dataReceived.Substring(J, dataReceived.Length - J);
+					int statusOffset = 0;
+					CoDDataParser.SkipFeeds(ref dataReceived, ref statusOffset);
+					dataReceived = dataReceived.Substring(statusOffset, dataReceived.Length - statusOffset);
 					mServerData.mPlayers.Clear();
 					CoDDataParser.ParseInfoStatus(ref dataReceived, ref mServerData);
 					PopulatePlayers();
@@ -379,12 +379,12 @@ namespace SyreZo
 				return;
 			
 			XmlNode  currentNode = mXmlNode.Attributes.GetNamedItem("address");
-			string nameValue = currentNode.Value.ToString();
+			string addressValue = currentNode.Value.ToString();
 
-			int index = nameValue.IndexOf(':');
+			int index = addressValue.IndexOf(':');
 
-			string strIP = nameValue.Substring(0, index );
-			string strPort =  nameValue.Substring(index + 1);
+			string strIP = addressValue.Substring(0, index );
+			string strPort =  addressValue.Substring(index + 1);
 
 			if(mInit == true)
 			{
@@ -478,17 +478,17 @@ namespace SyreZo
 			lstTeam1.Items.Clear();
 			lstTeam2.Items.Clear();
 
-			for(int I = 0; I < mServerData.mPlayers.Count; I++)
+			for(int i = 0; i < mServerData.mPlayers.Count; i++)
 			{
-				CoDServerPlayer player = (CoDServerPlayer) mServerData.mPlayers[I];
+				CoDServerPlayer player = (CoDServerPlayer) mServerData.mPlayers[i];
 				string noColorsName = CoDDataParser.RemoveColors(ref player.mName);
 
-				int score1x = noColorsName.LastIndexOf(mTeam1Name);
-				int score2x = noColorsName.LastIndexOf(mTeam2Name);
+				int clan1Pos = noColorsName.LastIndexOf(mTeam1Name);
+				int clan2Pos = noColorsName.LastIndexOf(mTeam2Name);
 
-				if(score1x != -1 || score2x != -1 || mTeam2Name == "*")
+				if(clan1Pos != -1 || clan2Pos != -1 || mTeam2Name == "*")
 				{
-					if(score1x == 0)
+					if(clan1Pos == 0)
 					{
 						System.Windows.Forms.ListViewItem  item = new System.Windows.Forms.ListViewItem();
 						item.SubItems.Add(noColorsName);
@@ -496,7 +496,7 @@ namespace SyreZo
 						item.SubItems.Add(System.Convert.ToString(player.mPing));
 						lstTeam1.Items.Add(item);
 					}
-					else if(score2x == 0 || mTeam2Name == "*")
+					else if(clan2Pos == 0 || mTeam2Name == "*")
 					{
 						System.Windows.Forms.ListViewItem  item = new System.Windows.Forms.ListViewItem();
 						item.SubItems.Add(noColorsName);
@@ -563,21 +563,21 @@ namespace SyreZo
 			score1 = 0;
 			score2 = 0;
 
-			for(int I=0; I < mServerData.mPlayers.Count; I++)
+			for(int i=0; i < mServerData.mPlayers.Count; i++)
 			{
-				CoDServerPlayer player = (CoDServerPlayer) mServerData.mPlayers[I];
+				CoDServerPlayer player = (CoDServerPlayer) mServerData.mPlayers[i];
 				string noColorsName = CoDDataParser.RemoveColors(ref player.mName);
 
-				int score1x = noColorsName.LastIndexOf(mTeam1Name);
-				int score2x = noColorsName.LastIndexOf(mTeam2Name);
+				int clan1Pos = noColorsName.LastIndexOf(mTeam1Name);
+				int clan2Pos = noColorsName.LastIndexOf(mTeam2Name);
 
-				if(score1x != -1 || score2x != -1 || mTeam2Name == "*")
+				if(clan1Pos != -1 || clan2Pos != -1 || mTeam2Name == "*")
 				{
-					if(score1x == 0)
+					if(clan1Pos == 0)
 					{
 						score1 = score1 + player.mScore;
 					}
-					else if(score2x == 0 || mTeam2Name == "*")
+					else if(clan2Pos == 0 || mTeam2Name == "*")
 					{
 						score2 = score2 + player.mScore;
 					}

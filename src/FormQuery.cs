@@ -78,7 +78,7 @@ namespace SyreZo
 		private System.Windows.Forms.MenuItem mnPlay;
 		public string mGame; // COD or COD2
 
-		bool mSendigQ = false;
+		bool mSendingQuery = false;
 
 
 		private RconListner mListnerQuery;
@@ -296,8 +296,8 @@ namespace SyreZo
 			mListnerQuery.Close();
 			mListnerMaster.Close();
 			// code that removes the tab:
-			Form1 temp = (Form1)this.MdiParent;
-			temp.tabControl1.TabPages.RemoveAt(temp.tabControl1.SelectedIndex);
+			Form1 form = (Form1)this.MdiParent;
+			form.tabControl1.TabPages.RemoveAt(form.tabControl1.SelectedIndex);
 
 			SaveXmlFile();
 		}
@@ -463,9 +463,9 @@ namespace SyreZo
 
 		private void SendQuery()
 		{
-			if(mSendigQ)
+			if(mSendingQuery)
 				return;
-			mSendigQ = true;
+			mSendingQuery = true;
 			if(mServerCommands.Count > 0)
 			{
 				string ip = mServerCommandsIPS.Dequeue().ToString();
@@ -477,7 +477,7 @@ namespace SyreZo
 				mListnerQuery.Send(command);
 
 			}
-			mSendigQ = false;
+			mSendingQuery = false;
 		}
 
 		private void LoadXmlFileQ()
@@ -546,7 +546,7 @@ namespace SyreZo
 			this.Cursor = cursor;
 		}
 
-		private void UpdateItem(ref ListViewItem item, string address2)
+		private void UpdateItem(ref ListViewItem item, string address)
 		{
 			XmlNode node = (XmlNode)item.Tag;
 			if(node == null)
@@ -573,13 +573,13 @@ namespace SyreZo
 			// clients
 			childNode = node.Attributes.GetNamedItem("clients");
 			string clientsValue = "0";
-			string maxClaientsValue = "0";
+			string maxClientsValue = "0";
 			if(childNode != null)
 				clientsValue = childNode.Value;
 			childNode = node.Attributes.GetNamedItem("sv_maxclients");
 			if(childNode != null)
-				maxClaientsValue = childNode.Value;
-			item.SubItems[3].Text = clientsValue + "/" + maxClaientsValue;
+				maxClientsValue = childNode.Value;
+			item.SubItems[3].Text = clientsValue + "/" + maxClientsValue;
 
 			// gametype
 			childNode = node.Attributes.GetNamedItem("g_gametype");
@@ -700,15 +700,15 @@ namespace SyreZo
 			thisSrv.SetAttribute("address","",address); // this is de addres
 
 			IDictionaryEnumerator varEnumer = serverData.mVariables.GetEnumerator();
-			string aChar;
+			string aName;
 			string aValue;
 			while(varEnumer.MoveNext())
 			{
-				aChar = Convert.ToString(varEnumer.Key).TrimStart(new char[]{'.'});
+				aName = Convert.ToString(varEnumer.Key).TrimStart(new char[]{'.'});
 				aValue = Convert.ToString(varEnumer.Value).TrimStart(new char[]{'.'});
 				// the names UpdateItem gives, so that no char DENIES a succesfull SetAttribute
-				if(aChar.Length > 0 && !(aChar[0] >= '0' && aChar[0] < 'A'))
-					thisSrv.SetAttribute(XmlConvert.EncodeLocalName(aChar.Replace(' ', '_').Replace('&', '_').Replace(',', '_').Replace('.', '_')), aValue);
+				if(aName.Length > 0 && !(aName[0] >= '0' && aName[0] < 'A'))
+					thisSrv.SetAttribute(XmlConvert.EncodeLocalName(aName.Replace(' ', '_').Replace('&', '_').Replace(',', '_').Replace('.', '_')), aValue);
 			}
 
 			item.Tag = thisSrv;
@@ -722,8 +722,8 @@ namespace SyreZo
 			for(int i = 0; i < this.listQueried.Items.Count; i++)
 			{
 				ListViewItem item = listQueried.Items[i];
-				string itemAddie = item.SubItems[8].Text;
-				if(itemAddie == address)
+				string itemAddress = item.SubItems[8].Text;
+				if(itemAddress == address)
 					return item;
 			}
 
@@ -814,18 +814,18 @@ namespace SyreZo
 			IDictionaryEnumerator varEnumer = serverData.mVariables.GetEnumerator();
 			while(varEnumer.MoveNext())
 			{
-				string aChar = Convert.ToString(varEnumer.Key).TrimStart(new char[]{'.'});
+				string aName = Convert.ToString(varEnumer.Key).TrimStart(new char[]{'.'});
 				string aValue = Convert.ToString(varEnumer.Value).TrimStart(new char[]{'.'});
 				
-				if(aChar.Length > 0 && !(aChar[0] >= '0' && aChar[0] < 'A'))
+				if(aName.Length > 0 && !(aName[0] >= '0' && aName[0] < 'A'))
 				{
 					// remove some chars, that could DENY a succesfull SetAttribute
-					aChar = aChar.Replace(' ', '_');
-					aChar = aChar.Replace('&', '_');
-					aChar = aChar.Replace(',', '_');
-					aChar = aChar.Replace('.', '_');
-					element.SetAttribute(XmlConvert.EncodeLocalName(aChar), aValue);
-					if(aChar == "clients")
+					aName = aName.Replace(' ', '_');
+					aName = aName.Replace('&', '_');
+					aName = aName.Replace(',', '_');
+					aName = aName.Replace('.', '_');
+					element.SetAttribute(XmlConvert.EncodeLocalName(aName), aValue);
+					if(aName == "clients")
 						hasClients = true;
 
 				}
@@ -1062,8 +1062,8 @@ namespace SyreZo
 			statusText += " Vars \n";
 			while(varEnumer.MoveNext())
 			{
-				string aChar = Convert.ToString(varEnumer.Key);
-				statusText = statusText + aChar + "\t\t\t\t\t";
+				string aName = Convert.ToString(varEnumer.Key);
+				statusText = statusText + aName + "\t\t\t\t\t";
 				string aValue = Convert.ToString(varEnumer.Value);
 				statusText = statusText + aValue + "\n";
 			}
@@ -1082,13 +1082,13 @@ namespace SyreZo
 
 			string address = selItem.SubItems[8].Text;
 
-			string executable = "", playerName = "", password = "", rconPassword = "";
+			string executable = "", playerName = "", password = "", codmaster = "";
 
 			//  load settings
 			if(mGame == "COD")
-				mParent.LoadSettings("COD", ref executable, ref playerName, ref password, ref rconPassword);
+				mParent.LoadSettings("COD", ref executable, ref playerName, ref password, ref codmaster);
 			else
-				mParent.LoadSettings("COD2", ref executable, ref playerName, ref password, ref rconPassword);
+				mParent.LoadSettings("COD2", ref executable, ref playerName, ref password, ref codmaster);
 
 			string arguments = "+name " + playerName + " +password " + password + " +connect " + address ;
 			System.Diagnostics.ProcessStartInfo exeInfo = new System.Diagnostics.ProcessStartInfo(executable);

@@ -81,7 +81,7 @@ namespace SyreZo
 			mServerData		= new CoDServerData();
 
             mFavFilter = "*";
-			m_DelegateRefreshTree = new DelegateRefreshTree(RehreshTree);
+			m_DelegateRefreshTree = new DelegateRefreshTree(RefreshTree);
 			
 			
 			listView1.Columns.Add("items", 0, HorizontalAlignment.Center);
@@ -91,7 +91,7 @@ namespace SyreZo
 
 			LoadXmlFile();
 
-			RehreshTree();
+			RefreshTree();
 
             System.IO.Directory.CreateDirectory("logs");
             System.IO.Directory.CreateDirectory("cfg");
@@ -590,20 +590,20 @@ namespace SyreZo
 			
 
 			Size sizeClient = this.ClientSize;
-			int panelWith = sizeClient.Width -  720;
+			int panelWidth = sizeClient.Width -  720;
 			
 
-			int tabWidth = sizeClient.Width - panelWith;
+			int tabWidth = sizeClient.Width - panelWidth;
 
 
 			if ( tabWidth < 700 )
 			{
         
 				tabWidth = 700;
-				panelWith = sizeClient.Width - tabWidth;
+				panelWidth = sizeClient.Width - tabWidth;
 			}
 
-			panel1.Width = panelWith;
+			panel1.Width = panelWidth;
 
 		}
 
@@ -659,7 +659,7 @@ namespace SyreZo
 			
 			childNode.AppendChild(xml_server);
 
-			RehreshTree();
+			RefreshTree();
 		}
 
 
@@ -674,7 +674,7 @@ namespace SyreZo
         }
 
 
-		private void RehreshTree()
+		private void RefreshTree()
 		{
 			
 			XmlNode selectedXmlNode = null;
@@ -732,7 +732,7 @@ namespace SyreZo
 
 		}
 
-		private void RehreshTree2()
+		private void RefreshTree2()
 		{
 			
 			
@@ -786,7 +786,7 @@ namespace SyreZo
                 CoDServerData serverData = new CoDServerData();
 
                 CoDDataParser.ParseInfo( ref dataReceived, ref serverData);
-                UpdateTreeVieweElement(serverData);
+                UpdateTreeViewElement(serverData);
 
                 
             }else if (cod_command == CoDDataParser.CodCommands.COD_INFOSTATUS)
@@ -811,7 +811,7 @@ namespace SyreZo
 
         }
 
-        private void UpdateTreeVieweElement( CoDServerData serverData )
+        private void UpdateTreeViewElement( CoDServerData serverData )
         {
             
             XmlNode xmlRootNode = mFavoritesDoc.DocumentElement;
@@ -1231,7 +1231,7 @@ namespace SyreZo
 				case 4: mFavFilter = "OTHER";break;
 				case 5: mFavFilter = "FAV";break;
 			}
-			RehreshTree();
+			RefreshTree();
 		}
 
         private Boolean PassingFilter(ref XmlNode node)
@@ -1313,7 +1313,7 @@ namespace SyreZo
 			
 			selXml.SetAttribute("favorite", "", "yes");
 
-			RehreshTree();
+			RefreshTree();
 
 		}
 
@@ -1335,7 +1335,7 @@ namespace SyreZo
 				return;
 
 			childNode.RemoveChild(deletedNode);
-			RehreshTree();
+			RefreshTree();
 		}
 
 		private void mnRefreshServer_Click(object sender, System.EventArgs e)
@@ -1376,7 +1376,7 @@ namespace SyreZo
 			
 			selXml.SetAttribute("favorite", "", "no");
 
-			RehreshTree();
+			RefreshTree();
 
 
 		}

@@ -89,7 +89,7 @@ namespace SyreZo
 		private System.Windows.Forms.Button btnGetBanList;
 		private System.Windows.Forms.Button btnGetCVARList;
 		private System.Windows.Forms.Button btnGetPlayers;
-		private bool mShowPDAdmindata;
+		private bool mShowPBAdminData;
 		public Form1 mParent;
 		private System.Windows.Forms.GroupBox groupBox2;
 		private System.Windows.Forms.Button btnExecute;
@@ -137,7 +137,7 @@ namespace SyreZo
 
 			btnRefreshServer.Enabled = false;
 			mPBEnabled = false;
-			mShowPDAdmindata = false;
+			mShowPBAdminData = false;
 			mCommandBuffer = "";
 			mProtocol = 0;
 			Icon objICO = new Icon("codHQ.ico");
@@ -1192,7 +1192,7 @@ namespace SyreZo
 			// command not yet recieved, continue
 			CoDDataParser.CodCommands enumCommand = CoDDataParser.GetCommand(ref dataReceived);
 		
-			if (mShowPDAdmindata)
+			if (mShowPBAdminData)
 			{
 				if (dataReceived.IndexOf("PB-Admin",0,dataReceived.Length-1) >= 0)
 					HandlePBAdmin(ref dataReceived);
@@ -1279,7 +1279,7 @@ namespace SyreZo
 				
 				// set server name in title bar
 				string strTitle = mServerData.mVariables["sv_hostname"].ToString();
-				// if protocol == 6 it cod4
+				// if protocol == 6 it is cod1
 
 				if (mServerData.mVariables["protocol"] != null)
 				{
@@ -1432,13 +1432,13 @@ namespace SyreZo
         {
 			if (lsbMaps.SelectedIndex > -1)
 			{
-				PokreniMapu(lsbMaps.SelectedItem.ToString());
+				RunMap(lsbMaps.SelectedItem.ToString());
 			}
 		}
-		private void PokreniMapu(string strMapa)
+		private void RunMap(string strMap)
 		{
 			string strSendThis = "map ";
-			strSendThis += strMapa;
+			strSendThis += strMap;
 			SendToServer(strSendThis);
 			SendToServer("status");
 		}
@@ -1463,7 +1463,7 @@ namespace SyreZo
 		{
 			if (txtDefaultMap.Text != "")
 			{
-				PokreniMapu(txtDefaultMap.Text.ToString());
+				RunMap(txtDefaultMap.Text.ToString());
 			}
 		}
 
@@ -1833,19 +1833,19 @@ namespace SyreZo
 		private void btnGetBanList_Click(object sender, System.EventArgs e)
 		{
 			SendToServer("pb_sv_banlist");
-			mShowPDAdmindata = true;
+			mShowPBAdminData = true;
 		}
 
 		private void btnGetCVARList_Click(object sender, System.EventArgs e)
 		{
 			SendToServer("pb_sv_cvarlist");
-			mShowPDAdmindata = true;
+			mShowPBAdminData = true;
 		}
 
 		private void btnGetPlayers_Click(object sender, System.EventArgs e)
 		{
 			SendToServer("pb_sv_plist");
-			mShowPDAdmindata = true;
+			mShowPBAdminData = true;
 		}
 
 		private void EnablePBControls()
@@ -1861,17 +1861,17 @@ namespace SyreZo
 		private void HandlePBAdmin(ref string data)
 		{
 			SendToWordPad("PB Server Info", "pblog", ref data);
-			mShowPDAdmindata = false;
+			mShowPBAdminData = false;
 		}
 
 		private void SendToWordPad(string reason, string prefix, ref string data)
 		{
-			Random x = new Random();
+			Random rnd = new Random();
 			int number;
 			string path;
 			do
 			{
-				number = x.Next();
+				number = rnd.Next();
 				path = prefix + Convert.ToString(number) + ".log";
 			
 			} while(File.Exists(path));
