@@ -379,7 +379,7 @@ namespace SyreZo
 				return;
 			
 			XmlNode  currentNode = mXmlNode.Attributes.GetNamedItem("address");
-			string addressValue = currentNode.Value.ToString();
+			string addressValue = currentNode.Value;
 
 			int index = addressValue.IndexOf(':');
 
@@ -515,12 +515,12 @@ namespace SyreZo
 
 		private void btnSetClan2_Click(object sender, System.EventArgs e)
 		{
-			mTeam2Name = txtClan2.Text.ToString();
+			mTeam2Name = txtClan2.Text;
 		}
 
 		private void btnSetClan1_Click(object sender, System.EventArgs e)
 		{
-			mTeam1Name = txtClan1.Text.ToString();		
+			mTeam1Name = txtClan1.Text;		
 		}
 
 		private void FormMatchMode_Closing(object sender, System.ComponentModel.CancelEventArgs e)

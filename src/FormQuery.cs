@@ -606,7 +606,7 @@ namespace SyreZo
 			childNode = node.Attributes.GetNamedItem("ping");
 			if(childNode != null)
 			{
-				item.SubItems[7].Text = childNode.Value.ToString();
+				item.SubItems[7].Text = childNode.Value;
 			}
 
 			// Address
@@ -643,7 +643,7 @@ namespace SyreZo
 			}
 
 			FileStream file = File.Open(fileName, FileMode.Create, FileAccess.Write, FileShare.None) ;
-			byte[] bytes = System.Text.Encoding.ASCII.GetBytes((mQueryServersDoc.InnerXml.ToString()));
+			byte[] bytes = System.Text.Encoding.ASCII.GetBytes(mQueryServersDoc.InnerXml);
 			file.Write(bytes,0,mQueryServersDoc.OuterXml.Length);
 			
 			file.Close();
@@ -845,7 +845,7 @@ namespace SyreZo
 
 			if(serverData.mVariables["g_gametype"] == null)
 				return false;
-			string type = (string)serverData.mVariables["g_gametype"].ToString();
+			string type = serverData.mVariables["g_gametype"].ToString();
 			if(mFavFilter == "SD")
 			{
 				if(type == "sd")

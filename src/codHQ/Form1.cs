@@ -631,8 +631,8 @@ namespace SyreZo
 			
 			if ( frm.DialogResult == System.Windows.Forms.DialogResult.OK )
 			{
-				String srvIP = frm.txtIP.Text.ToString();
-				String srvPort = frm.txtPort.Text.ToString();
+				String srvIP = frm.txtIP.Text;
+				String srvPort = frm.txtPort.Text;
 
                 mListner.Create(ref srvIP, ref srvPort);
 				AppendFavorite(ref srvIP, ref srvPort);
@@ -721,7 +721,7 @@ namespace SyreZo
 
 				for ( int attrIdx = 0; attrIdx < node.Attributes.Count; attrIdx++ )
 				{
-					String attrString = ((XmlNode) node.Attributes[attrIdx]).Name + " | " + ((XmlNode) node.Attributes[attrIdx]).Value;
+					String attrString = node.Attributes[attrIdx].Name + " | " + node.Attributes[attrIdx].Value;
 
 					TreeNode attrNode = new TreeNode( attrString );
 					
@@ -1011,7 +1011,7 @@ namespace SyreZo
 				}
 			}catch( Exception ex)
 			{
-				MessageBox.Show( ex.Message.ToString(),"Error Occured",MessageBoxButtons.OK, MessageBoxIcon.Information);
+				MessageBox.Show( ex.Message,"Error Occured",MessageBoxButtons.OK, MessageBoxIcon.Information);
 			}
 		}
 
@@ -1052,7 +1052,7 @@ namespace SyreZo
 
             FileStream fs = File.Open("cfg/rconCfg.xml", System.IO.FileMode.CreateNew, FileAccess.Write, FileShare.None);
         
-			Byte[] xmlBytes = System.Text.Encoding.UTF8.GetBytes( mFavoritesDoc.InnerXml.ToString() );
+			Byte[] xmlBytes = System.Text.Encoding.UTF8.GetBytes( mFavoritesDoc.InnerXml );
 			fs.Write(xmlBytes, 0, xmlBytes.Length );
 			fs.Close();
 		}
@@ -1077,7 +1077,7 @@ namespace SyreZo
 
 				if ( tt.Text.StartsWith("address") )
 				{
-					String aString = tt.Text.ToString(); 
+					String aString = tt.Text; 
 
 					string[] tokens = aString.Split( new char[]{'|',':'} );
 					if ( tokens.Length > 2 )
@@ -1138,14 +1138,14 @@ namespace SyreZo
 				TreeNode tp = ts.Nodes[i];
 				if ( tp.Text.StartsWith("protocol") )
 				{
-					String protoStr = tp.Text.ToString();
+					String protoStr = tp.Text;
 
 					string[] tokens = protoStr.Split( new char[]{'|'} );
 					if ( tokens.Length <= 1 )
 						return;
 
 					string protoVal = tokens[1].Trim();
-					g_protocol = Convert.ToInt32( protoVal.ToString() );
+					g_protocol = Convert.ToInt32( protoVal );
 					 
 					
 				}
@@ -1163,7 +1163,7 @@ namespace SyreZo
 
 						if ( tt.Text.StartsWith("address") )
 						{
-							String aString = tt.Text.ToString(); 
+							String aString = tt.Text; 
 
 							string[] tokens = aString.Split( new char[]{'|'} );
 							if ( tokens.Length <= 1 )
@@ -1404,7 +1404,7 @@ namespace SyreZo
 				TreeNode bNode = aNode.Nodes[nIdx];
 				if ( bNode.Text.StartsWith("address") )
 				{
-					String aString = bNode.Text.ToString(); 
+					String aString = bNode.Text; 
 
 					string[] tokens = aString.Split( new char[]{'|'} );
 					if ( tokens.Length <= 1 )
@@ -1525,7 +1525,7 @@ namespace SyreZo
 				TreeNode tt = ts.Nodes[i];
 				if ( tt.Text.StartsWith("address") )
 				{
-					String aString = tt.Text.ToString(); 
+					String aString = tt.Text; 
 
 					string[] tokens = aString.Split( new char[]{'|'} );
 					if ( tokens.Length <= 1 )
@@ -1558,8 +1558,8 @@ namespace SyreZo
 			
 			if ( frm.DialogResult == System.Windows.Forms.DialogResult.OK )
 			{
-				String srvIP = frm.txtIP.Text.ToString();
-				String srvPort = frm.txtPort.Text.ToString();
+				String srvIP = frm.txtIP.Text;
+				String srvPort = frm.txtPort.Text;
 
                 mListner.Create(ref srvIP, ref srvPort);
 				AppendFavorite(ref srvIP, ref srvPort);

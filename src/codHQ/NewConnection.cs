@@ -1463,7 +1463,7 @@ namespace SyreZo
 		{
 			if (txtDefaultMap.Text != "")
 			{
-				RunMap(txtDefaultMap.Text.ToString());
+				RunMap(txtDefaultMap.Text);
 			}
 		}
 
