@@ -64,7 +64,7 @@ namespace SyreZo
 		private System.Collections.Queue mServerCommandsPorts;
 
 		private System.Windows.Forms.Timer tmSendQuery;
-		private System.Windows.Forms.Button btnSrvRefres;
+		private System.Windows.Forms.Button btnSrvRefresh;
 		private int mLastTime;
 		private System.Xml.XmlDocument mQueryServersDoc;
 		private System.Windows.Forms.ComboBox cmbFilter;
@@ -171,7 +171,7 @@ namespace SyreZo
 			this.mnGetStatus = new System.Windows.Forms.MenuItem();
 			this.mnPlay = new System.Windows.Forms.MenuItem();
 			this.tmSendQuery = new System.Windows.Forms.Timer(this.components);
-			this.btnSrvRefres = new System.Windows.Forms.Button();
+			this.btnSrvRefresh = new System.Windows.Forms.Button();
 			this.cmbFilter = new System.Windows.Forms.ComboBox();
 			this.SuspendLayout();
 			// 
@@ -246,14 +246,14 @@ namespace SyreZo
 			this.tmSendQuery.Interval = 1000;
 			this.tmSendQuery.Tick += new System.EventHandler(this.tmSendQuery_Tick);
 			// 
-			// btnSrvRefres
+			// btnSrvRefresh
 			// 
-			this.btnSrvRefres.Location = new System.Drawing.Point(104, 8);
-			this.btnSrvRefres.Name = "btnSrvRefres";
-			this.btnSrvRefres.Size = new System.Drawing.Size(96, 23);
-			this.btnSrvRefres.TabIndex = 8;
-			this.btnSrvRefres.Text = "Refresh Servers";
-			this.btnSrvRefres.Click += new System.EventHandler(this.btnSrvRefres_Click);
+			this.btnSrvRefresh.Location = new System.Drawing.Point(104, 8);
+			this.btnSrvRefresh.Name = "btnSrvRefresh";
+			this.btnSrvRefresh.Size = new System.Drawing.Size(96, 23);
+			this.btnSrvRefresh.TabIndex = 8;
+			this.btnSrvRefresh.Text = "Refresh Servers";
+			this.btnSrvRefresh.Click += new System.EventHandler(this.btnSrvRefresh_Click);
 			// 
 			// cmbFilter
 			// 
@@ -276,7 +276,7 @@ namespace SyreZo
 			this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
 			this.ClientSize = new System.Drawing.Size(680, 541);
 			this.Controls.Add(this.cmbFilter);
-			this.Controls.Add(this.btnSrvRefres);
+			this.Controls.Add(this.btnSrvRefresh);
 			this.Controls.Add(this.listQueried);
 			this.Controls.Add(this.listInfo);
 			this.Controls.Add(this.btnQuery);
@@ -949,7 +949,7 @@ namespace SyreZo
 			mServerCommandsPorts.Clear();
 		}
 
-		private void btnSrvRefres_Click(object sender, System.EventArgs e)
+		private void btnSrvRefresh_Click(object sender, System.EventArgs e)
 		{
 			this.CancelQueryQue();
 			for(int i = 0; i < this.listQueried.Items.Count;i++)

@@ -90,7 +90,7 @@ namespace SyreZo.Tests
 					sd.Edit("\"mapname\": \"mp_carentan\"", "\"mapname\": \"mp_depot\"");
 					browser = Open(main, "mnNewQuery");
 					Assert.Equal(2, Rows(browser).Items.Count);
-					Ui.Click(browser, "btnSrvRefres");
+					Ui.Click(browser, "btnSrvRefresh");
 					Ui.WaitFor(() => Ui.Texts(Rows(browser).Items).Any(row => row.StartsWith("Red Barracks SD|mp_depot|")), "the refreshed map");
 					browser.Close();
 
